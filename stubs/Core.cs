@@ -16,13 +16,11 @@ namespace Welririx.Core
 
 		public Result(object source, long code, ResultSeverity severity, string message)
 		{
-			Source = source;
 			Code = code;
 			Severity = severity;
 			Message = message;
 		}
 
-		public object Source { get; private set; }
 		public long Code { get; private set; }
 		public ResultSeverity Severity { get; private set; }
 		public string Message { get; private set; }
@@ -45,10 +43,7 @@ namespace Welririx.Core
 	{
 		public ResultException(Result result) : base(result.ToString())
 		{
-			Result = result;
 		}
-
-		public Result Result { get; private set; }
 	}
 
 	public static class Converter
