@@ -233,9 +233,9 @@ namespace Welririx.UI.Web.Events
 	public static class AppletEvents
 	{
 		/// <summary>Raises the applet's event handler of that name.</summary>
-		public static Result Raise(VisualApplet applet, string handler, params object[] args)
+		public static Result Raise(VisualApplet applet, string handler)
 		{
-			return Raise(applet, (EventDelegate)Delegate.CreateDelegate(typeof(EventDelegate), applet, handler), args);
+			return Raise(applet, (EventDelegate)Delegate.CreateDelegate(typeof(EventDelegate), applet, handler));
 		}
 
 		/// <summary>Hands the answer to the callback of the open message box.</summary>
