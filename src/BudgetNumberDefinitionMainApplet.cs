@@ -171,7 +171,7 @@ namespace Welririx.Resources
 			// message box callback and obj[0] carries the answer.
 			if (obj == null || obj.Length == 0)
 			{
-				//get BudgetSegmentDefinition mia
+				//get BudgetSegmentDefinition grid
 				GridState gridBudgetSegmentDefinition = GetControlValueContaining("gridBudgetSegmentsDefinition") as GridState;
 				// Only the first added row is taken; more than one added row in a single post is
 				// not handled, and an empty list throws.
@@ -212,7 +212,7 @@ namespace Welririx.Resources
 
 			if (obj == null || obj.Length == 0)
 			{
-				//get BudgetSegmentDefinition mia
+				//get BudgetSegmentDefinition grid
 				GridState gridBudgetSegmentDefinition = GetControlValueContaining("gridBudgetSegmentsDefinition") as GridState;
 				CurrentRow = gridBudgetSegmentDefinition.UpdatedRows[0];
 				validatePass=ValidatePageControls(new EventDelegate(OnClickUpdateBudgetSegmentDefinition));
@@ -283,22 +283,22 @@ namespace Welririx.Resources
 		/// Returns true when the change can go ahead at once, and false when a confirmation box was
 		/// opened instead or when budget numbers exist.
 		/// </summary>
-		public bool ValidatePageControls(EventDelegate callbackMehtod)
+		public bool ValidatePageControls(EventDelegate callbackMethod)
 		{
 			//check if BudgetNumber is created. If yes, ask if continue
-			//get BudgtNumberCollection
+			//get BudgetNumberCollection
 			bool validatePass = false;
 			Result result = Result.Success;
-			IBudgetNumberCollection budgtNumColl = NewComponent<IBudgetNumberCollection>();
-			result = budgtNumColl.Load();
+			IBudgetNumberCollection budgetNumberCollection = NewComponent<IBudgetNumberCollection>();
+			result = budgetNumberCollection.Load();
 			// A failed load opens no box, and the throw below surfaces the failure as an exception
 			// instead of a false return.
-			if (result.IsSuccess && budgtNumColl.Count>0)
+			if (result.IsSuccess && budgetNumberCollection.Count>0)
 			{
 				// Open Question Message Box
 				result = OpenMessageBox(LoadLocalString("BudgetNumberExistWarning"),
 					CmdShowMessageBox.MessageBoxType.Question,
-					callbackMehtod,
+					callbackMethod,
 					CmdShowMessageBox.MessageBoxButton.YesNo
 					);
 			}
@@ -630,17 +630,17 @@ namespace Welririx.Resources
 			Result result = Result.Success;
 
 			// Retrieve localized string from server resource file
-			string p_localizedString = p_sMsgID;
+			string localizedString = p_sMsgID;
 			// Without a string table, the message id itself is shown as the text.
 			if (ServerApplication.Strings != null)
-				result += ServerApplication.Strings.LoadLocalString(ref p_localizedString,
+				result += ServerApplication.Strings.LoadLocalString(ref localizedString,
 					this, p_sMsgID);
 
 			// An empty localized string opens no box, yet the error still counts as handled.
-			if (result.IsSuccess && p_localizedString!= null && p_localizedString.Length>0)
+			if (result.IsSuccess && localizedString!= null && localizedString.Length>0)
 			{
 				// Display error message to end user
-				result += OpenMessageBox(p_localizedString);
+				result += OpenMessageBox(localizedString);
 			}
 
 			return result;
