@@ -185,7 +185,7 @@ namespace Welririx.Resources
 			{
 				// Any answer other than "YES" (ignoring case) counts as No; the grid is then
 				// refreshed to drop the pending edit.
-				validatePass = (obj[0].ToString().ToUpper()=="YES" ? true : false);
+				validatePass = obj[0].ToString().ToUpper()=="YES";
 				if (!validatePass)
 				{
 					GridState gridBudgetSegmentDefinition = GetControlValueContaining("gridBudgetSegmentsDefinition") as GridState;
@@ -219,7 +219,7 @@ namespace Welririx.Resources
 			}
 			else
 			{
-				validatePass = (obj[0].ToString().ToUpper()=="YES" ? true : false);
+				validatePass = obj[0].ToString().ToUpper()=="YES";
 				if (!validatePass)
 				{
 					GridState gridBudgetSegmentDefinition = GetControlValueContaining("gridBudgetSegmentsDefinition") as GridState;
@@ -260,7 +260,7 @@ namespace Welririx.Resources
 			}
 			else
 			{
-				validatePass = (obj[0].ToString().ToUpper()=="YES" ? true : false);
+				validatePass = obj[0].ToString().ToUpper()=="YES";
 				// refresh Grid
 				if (!validatePass)
 				{
@@ -339,7 +339,7 @@ namespace Welririx.Resources
 			{
 				// Return an application specific result if the collection is not available
 				result += new Result(this,
-					(long)ResultCodesApplet.NULLComponent,
+					ResultCodesApplet.NULLComponent,
 					ResultSeverity.Error,	"BudgetSegmentDefCollection component is null in RenderBudgetSegmentDefinitions");
 			}
 
@@ -393,7 +393,7 @@ namespace Welririx.Resources
 			{
 				// Return an application specific result if the budgetSegmentDef is not instantiated
 				result += new Result(this,
-					(long)ResultCodesApplet.NULLComponent,
+					ResultCodesApplet.NULLComponent,
 					ResultSeverity.Error,	"BudgetSegmentDef component is null in AddBudgetSegmentDefinition");
 			}
 
@@ -474,7 +474,7 @@ namespace Welririx.Resources
 			{
 				// Return an application specific result if the budgetSegmentDef is not instantiated
 				result += new Result(this,
-					(long)ResultCodesApplet.NULLComponent,
+					ResultCodesApplet.NULLComponent,
 					ResultSeverity.Error,	"BudgetSegmentDef component is null in UpdateBudgetSegmentDefinition");
 			}
 
@@ -528,8 +528,7 @@ namespace Welririx.Resources
 			if (budgetSegmentDef != null)
 			{
 
-				// CurrentGridKey is already an Int32, so this cast does not change the value.
-				budgetSegmentDef.BudgetSegmentDefKey = Converter.CastToInt(CurrentGridKey);
+				budgetSegmentDef.BudgetSegmentDefKey = CurrentGridKey;
 				//Load component
 				result += budgetSegmentDef.LoadByKey();
 
@@ -544,7 +543,7 @@ namespace Welririx.Resources
 			{
 				// Return an application specific result if the budgetSegmentDef is not instantiated
 				result += new Result(this,
-					(long)ResultCodesApplet.NULLComponent,
+					ResultCodesApplet.NULLComponent,
 					ResultSeverity.Error,	"BudgetSegmentDef component is null in DeleteBudgetSegmentDefinition");
 			}
 
