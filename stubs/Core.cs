@@ -140,11 +140,8 @@ namespace Welririx.CodeDependency
 
 namespace Welririx.Security.Authentication
 {
-	using System;
-
-	/// <summary>Sign-in stand-in: the user who runs the program.</summary>
+	/// <summary>Sign-in stand-in: the signed-in user that the applet hands to its components.</summary>
 	public class User
 	{
-		public string Name { get { return Environment.UserName; } }
 	}
 }
